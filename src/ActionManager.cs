@@ -142,13 +142,13 @@ public class ActionManager : MonoBehaviour
                 break;
         }
 
-        // Every played card also takes a grid space until it exhausts. With the grid full, this
-        // ends the run.
-        gridManager.AddToGrid(card);
         selectedActionCard.Remove(card);
         // Returns the rest of the hand to the deck and schedules a redraw, so each play spends the
         // whole hand.
         Clear();
+        // Every played card also takes a grid space until it exhausts. With the grid full, this
+        // ends the run, and it comes after Clear so that the paused combat draws no new hand.
+        gridManager.AddToGrid(card);
         attackMultText.text = "Attack x " + attackMultiplier;
         healthMultText.text = "Health x " + healMultiplier;
     }

@@ -31,7 +31,7 @@ public static class Scenes
 
     static void BuildGame()
     {
-        ScoreManager score = Make<ScoreManager>("Score", null);
+        Make<ScoreManager>("Score", null);
 
         GameObject map = Make("Map", null);
         Text floorName = Make<Text>("Floor", map.transform);

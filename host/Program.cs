@@ -93,8 +93,8 @@ public static class Program
         }
         Image image = gameObject.GetComponent<Image>();
         if (image && image.enabled && image.sprite) parts.Add(image.sprite.name);
-        Text text = gameObject.GetComponent<Text>();
-        if (text && text.enabled && text.text != "") parts.Add(Plain(text.text).Replace("\n", "\n" + indent));
+        string text = Shown(gameObject.GetComponent<Text>());
+        if (text != null) parts.Add(text.Replace("\n", "\n" + indent));
         Slider slider = gameObject.GetComponent<Slider>();
         if (slider) parts.Add(Invariant($"{gameObject.name} {slider.value:0.#}/{slider.maxValue:0.#}"));
         UILineRenderer line = gameObject.GetComponent<UILineRenderer>();
@@ -114,14 +114,14 @@ public static class Program
     static IEnumerable<string> Texts(Transform transform)
     {
         if (!transform.gameObject.activeSelf) yield break;
-        Text text = transform.GetComponent<Text>();
-        if (text && text.enabled && text.text != "") yield return Plain(text.text);
+        string text = Shown(transform.GetComponent<Text>());
+        if (text != null) yield return text;
         foreach (Transform child in transform)
             foreach (string childText in Texts(child)) yield return childText;
     }
 
-    /// <summary>Rich text as it reads on screen, without its tags.</summary>
-    static string Plain(string text) => Regex.Replace(text, "<[^>]*>", "");
+    /// <summary>What a Text reads on screen, rich text without its tags; null when it shows nothing.</summary>
+    static string Shown(Text text) => text && text.enabled && text.text != "" ? Regex.Replace(text.text, "<[^>]*>", "") : null;
 
     /// <summary>Two points a link; unused slots stay at (0,0).</summary>
     static IEnumerable<string> Links(Vector2[] points)

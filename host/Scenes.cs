@@ -55,6 +55,7 @@ public static class Scenes
         for (int i = 1; i <= 9; i++)
         {
             GridSpace space = Make<GridSpace>("Space " + i, grid.transform);
+            space.transform.position = new Vector3(i, 0, 0);
             space.icon = space.gameObject.AddComponent<Image>();
             space.icon.enabled = false;
             space.slider = space.gameObject.AddComponent<Slider>();

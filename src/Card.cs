@@ -29,7 +29,8 @@ public class Card : MonoBehaviour
                 break;
             case cardType.heal:
                 GetComponent<Image>().color = new Color(.25f, .56f, .17f);
-                if (manager.healMultiplier > 1)
+                // An antidote does not use the heal boost, so its value is shown as it is.
+                if (manager.healMultiplier > 1 && card.specialAction != cardSpecialActions.antidote)
                 {
                     description = card.description.Replace("$", card.power + "(<color=#FFCF33FF>" + (card.power * manager.healMultiplier) + "</color>)");
                 }

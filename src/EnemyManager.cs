@@ -52,8 +52,8 @@ public class EnemyManager : MonoBehaviour
         if (!alive) return;
 
         // Death is checked here each frame, not in GetDamage, so it is noticed on the next
-        // unpaused frame.
-        if (health.value <= 0) Death();
+        // unpaused frame. A dead enemy no longer acts.
+        if (health.value <= 0) { Death(); return; }
         
         if(stun > 0)
         {

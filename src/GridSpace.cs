@@ -57,7 +57,13 @@ public class GridSpace : MonoBehaviour
         actionCard   = null;
 
         if (gameDescription)
+        {
+            // A disabled component gets no pointer exit, so a tooltip still showing this space is
+            // hidden first.
+            if (gameDescription.descriptionObject.transform.position == gameDescription.transform.position)
+                gameDescription.OnPointerExit(null);
             gameDescription.enabled = false;
+        }
     }
     // Update is called once per frame
     void Update()

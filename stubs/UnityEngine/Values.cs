@@ -43,6 +43,10 @@ namespace UnityEngine
 
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 operator *(Vector3 v, float f) => new Vector3(v.x * f, v.y * f, v.z * f);
+        public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public override bool Equals(object other) => other is Vector3 v && this == v;
+        public override int GetHashCode() => (x, y, z).GetHashCode();
     }
 
     public class Sprite : Object

@@ -101,7 +101,7 @@ public class LevelManager : MonoBehaviour
         int totalNodes = 0;
         for (int i = 0; i < levels[currentlevel].columnCount; i++)
         {
-            Transform previousColumn = Instantiate(mapPointSlotPrefab, mapPointGrid);
+            Transform newColumn = Instantiate(mapPointSlotPrefab, mapPointGrid);
             levelMap.Add(new NodeColumn());
 
             // The first and last columns always hold one node. Middle columns hold 1–4, because
@@ -115,7 +115,7 @@ public class LevelManager : MonoBehaviour
            
             for (int j = 0; j < randomLines; j++)
             {
-                Transform newNode = Instantiate(mapPointPrefab, previousColumn);
+                Transform newNode = Instantiate(mapPointPrefab, newColumn);
                 totalNodes++;
 
                 MapNode mapNode = newNode.GetComponent<MapNode>();

@@ -111,9 +111,9 @@ public class EnemyManager : MonoBehaviour
         }
     }
 
-    public void GetDamage(int i)
+    public void GetDamage(int damage)
     {
-        health.value -= i;
+        health.value -= damage;
         healthText.text = health.value + "/" + health.maxValue;
         fxImage.sprite = fx_hit;
         animator.SetTrigger("hit");
@@ -124,9 +124,9 @@ public class EnemyManager : MonoBehaviour
         speed.value = 0;
     }
 
-    public void Stun(int d)
+    public void Stun(int duration)
     {
-        stun = d;
+        stun = duration;
     }
 
     public void Death()

@@ -17,7 +17,7 @@ public class TutorialManager : MonoBehaviour
 
     public              GameObject tutorialWindow;
     public              Text tutorialText;
-    public              List<UnityEngine.UI.Text>    tutorialStepTexts = new List<UnityEngine.UI.Text>();
+    public              List<Text>    tutorialStepTexts = new List<Text>();
     public              Button      validationButton;
 
     bool                poisonTutorial;

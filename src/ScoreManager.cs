@@ -40,9 +40,7 @@ public class ScoreManager : MonoBehaviour
     {
         // For example, 3 fights, 1 treasure, 1 boss and 40 damage without victory give 40 + 150 +
         // 100 + 50 = 340.
-        int total =  damageCount + (combatCount * 50) + (bossCount * 100) + (treasureCount * 50) + (victory ? 200 : 0);
-
-        return total;
+        return damageCount + (combatCount * 50) + (bossCount * 100) + (treasureCount * 50) + (victory ? 200 : 0);
     }
 
 }

@@ -136,8 +136,7 @@ public class TutorialManager : MonoBehaviour
     public static void  StaticValidStep(int step = -1)
     {
         // Expects a TutorialManager in the loaded scene.
-        TutorialManager man = FindObjectOfType<TutorialManager>();
-        man.ValidStep(step);
+        FindObjectOfType<TutorialManager>().ValidStep(step);
     }
 
     public void         Quit()
